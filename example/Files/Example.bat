@@ -1,0 +1,3 @@
+@echo off
+echo Teltevex Example %1
+pause
