@@ -85,7 +85,7 @@ namespace Teltevex.Installer
 			}
 
 			
-			string ProgramFilesx86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + @"\Webskape";
+			string ProgramFilesx86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + @"\Webskape";
 			if (Directory.Exists(ProgramFilesx86))
 			{
 				try

@@ -24,7 +24,8 @@ namespace Teltevex.Installer
 			}
 			catch (Exception)
 			{
-				TargetReg.Close();
+				if (TargetReg != null)
+					TargetReg.Close();
 				return _Default;
 			}
 
@@ -53,7 +54,8 @@ namespace Teltevex.Installer
 			}
 			catch (Exception)
 			{
-				TargetReg.Close();
+				if (TargetReg != null)
+					TargetReg.Close();
 				return _Default;
 			}
 
@@ -88,7 +90,8 @@ namespace Teltevex.Installer
 			}
 			catch (Exception)
 			{
-				TargetReg.Close();
+				if (TargetReg != null)
+					TargetReg.Close();
 				return "";
 			}
 
@@ -240,7 +243,8 @@ namespace Teltevex.Installer
 			}
 			catch
 			{
-				TargetReg.Close();
+				if (TargetReg != null)
+					TargetReg.Close();
 				return;
 			}
 
@@ -327,7 +331,8 @@ namespace Teltevex.Installer
 			}
 			catch (Exception)
 			{
-				TargetReg.Close();
+				if (TargetReg != null)
+					TargetReg.Close();
 				return "";
 			}
 
