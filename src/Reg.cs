@@ -135,12 +135,12 @@ namespace Teltevex.Installer
 
 			try
 			{
-				string S = "Software\\Teltevex\\";
+				string RegPath = "Software\\Teltevex\\";
 
-				Reg = baseKey.OpenSubKey(S, true);
+				Reg = baseKey.OpenSubKey(RegPath, true);
 
 				if (Reg == null)
-					Reg = baseKey.CreateSubKey(S);
+					Reg = baseKey.CreateSubKey(RegPath);
 
 				Reg.SetValue("Test", "Test");
 
@@ -394,9 +394,9 @@ namespace Teltevex.Installer
 
 				Write("OSModeApp", Name);
 
-				string B = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\ZALDETO\\Player\\ZALDETO Player.exe";
+				string Player = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\ZALDETO\\Player\\ZALDETO Player.exe";
 
-				Key.SetValue("Userinit", B + ",");
+				Key.SetValue("Userinit", Player + ",");
 
 				Key.Close();
 			}

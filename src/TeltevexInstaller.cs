@@ -53,23 +53,23 @@ namespace Teltevex.Installer
 						if (Application.ExecutablePath.ToLower() == Exe.ToLower())
 						{
 							string Exe1 = Application.ExecutablePath;
-							string Dir1 = Application.StartupPath;
+							string StartupPath = Application.StartupPath;
 
 							StringBuilder Output = new StringBuilder();
-							string Output1 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\uninws.bat";
-							string str = "";
+							string BatchFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\uninws.bat";
+							string Script = "";
 							string[] Files = Directory.GetFiles(ProgramFiles);
 							for (int i = 0; i < Files.Length; i++)
 							{
-								str += ":Repeat" + i + "\r\ndel \"" + Files[i] + "\"\r\nif exist \"" + Files[i] + "\" goto Repeat" + i + "\r\n";
+								Script += ":Repeat" + i + "\r\ndel \"" + Files[i] + "\"\r\nif exist \"" + Files[i] + "\" goto Repeat" + i + "\r\n";
 							}
 
-							str += "rmdir \"" + Dir1 + "\"\r\n" + "del \"" + Output1 + "\"\r\n";
-							StreamWriter output = new StreamWriter(Output1);
-							output.WriteLine(str);
+							Script += "rmdir \"" + StartupPath + "\"\r\n" + "del \"" + BatchFile + "\"\r\n";
+							StreamWriter output = new StreamWriter(BatchFile);
+							output.WriteLine(Script);
 							output.Close();
 
-							ProcessStartInfo cmd = new ProcessStartInfo(Output1);
+							ProcessStartInfo cmd = new ProcessStartInfo(BatchFile);
 							cmd.WindowStyle = ProcessWindowStyle.Hidden;
 							Process.Start(cmd);
 						}
@@ -103,23 +103,23 @@ namespace Teltevex.Installer
 						if (Application.ExecutablePath.ToLower() == Exe.ToLower())
 						{
 							string Exe1 = Application.ExecutablePath;
-							string Dir1 = Application.StartupPath;
+							string StartupPath = Application.StartupPath;
 
 							StringBuilder Output = new StringBuilder();
-							string Output1 = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\uninws.bat";
-							string str = "";
+							string BatchFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\uninws.bat";
+							string Script = "";
 							string[] Files = Directory.GetFiles(ProgramFilesx86);
 							for (int i = 0; i < Files.Length; i++)
 							{
-								str += ":Repeat" + i + "\r\ndel \"" + Files[i] + "\"\r\nif exist \"" + Files[i] + "\" goto Repeat" + i + "\r\n";
+								Script += ":Repeat" + i + "\r\ndel \"" + Files[i] + "\"\r\nif exist \"" + Files[i] + "\" goto Repeat" + i + "\r\n";
 							}
 
-							str += "rmdir \"" + Dir1 + "\"\r\n" + "del \"" + Output1 + "\"\r\n";
-							StreamWriter output = new StreamWriter(Output1);
-							output.WriteLine(str);
+							Script += "rmdir \"" + StartupPath + "\"\r\n" + "del \"" + BatchFile + "\"\r\n";
+							StreamWriter output = new StreamWriter(BatchFile);
+							output.WriteLine(Script);
 							output.Close();
 
-							ProcessStartInfo cmd = new ProcessStartInfo(Output1);
+							ProcessStartInfo cmd = new ProcessStartInfo(BatchFile);
 							cmd.WindowStyle = ProcessWindowStyle.Hidden;
 							Process.Start(cmd);
 						}
@@ -192,12 +192,12 @@ namespace Teltevex.Installer
 				}
 				else
 				{
-					string Reggy = Tools.ReadM("Teltevex " + Name, "UninstallXml");
-					if (string.IsNullOrEmpty(Reggy))
+					string UninstallXml = Tools.ReadM("Teltevex " + Name, "UninstallXml");
+					if (string.IsNullOrEmpty(UninstallXml))
 					{
-						Reggy = Tools.ReadM("ZALDETO " + Name, "UninstallXml");
+						UninstallXml = Tools.ReadM("ZALDETO " + Name, "UninstallXml");
 					}
-					InstallXml.LoadXml(Reggy);
+					InstallXml.LoadXml(UninstallXml);
 				}
 
 				if (InstallXml.DocumentElement.Name == "installer")

@@ -217,17 +217,17 @@ namespace Teltevex.Installer
         // Create a file association for the installed app.
         public static void CreateAssociation(string Action, string PROG, string EXT, string App, string IconLib, bool Default)
         {
-            string ProgID = App + " \"%1\"";
+            string Command = App + " \"%1\"";
 
             RegistryKey regKey = Registry.ClassesRoot;
-            RegistryKey sFTU = regKey.CreateSubKey("." + EXT);
-            sFTU.SetValue("", PROG);
+            RegistryKey extReg = regKey.CreateSubKey("." + EXT);
+            extReg.SetValue("", PROG);
 
             RegistryKey progReg = regKey.CreateSubKey(PROG);
             RegistryKey shellOpen = regKey.CreateSubKey(PROG + "\\shell\\" + Action + "\\command");
             RegistryKey shellIcon = regKey.CreateSubKey(PROG + "\\DefaultIcon");
             progReg.SetValue("", PROG);
-            shellOpen.SetValue("", ProgID);
+            shellOpen.SetValue("", Command);
             shellIcon.SetValue("", IconLib);
 
             if (Default)
