@@ -220,8 +220,6 @@ namespace Teltevex.Installer
 
 		public static void DeleteValue(string RegPath)
 		{
-			string[] _Default = new string[0];
-
 			RegistryKey TargetReg = null;
 
 			try

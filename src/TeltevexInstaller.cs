@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml;
-using System.Text;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -52,10 +51,6 @@ namespace Teltevex.Installer
 
 						if (Application.ExecutablePath.ToLower() == Exe.ToLower())
 						{
-							string Exe1 = Application.ExecutablePath;
-							string StartupPath = Application.StartupPath;
-
-							StringBuilder Output = new StringBuilder();
 							string BatchFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\uninws.bat";
 							string Script = "";
 							string[] Files = Directory.GetFiles(ProgramFiles);
@@ -64,7 +59,7 @@ namespace Teltevex.Installer
 								Script += ":Repeat" + i + "\r\ndel \"" + Files[i] + "\"\r\nif exist \"" + Files[i] + "\" goto Repeat" + i + "\r\n";
 							}
 
-							Script += "rmdir \"" + StartupPath + "\"\r\n" + "del \"" + BatchFile + "\"\r\n";
+							Script += "rmdir \"" + Application.StartupPath + "\"\r\n" + "del \"" + BatchFile + "\"\r\n";
 							StreamWriter output = new StreamWriter(BatchFile);
 							output.WriteLine(Script);
 							output.Close();
@@ -102,10 +97,6 @@ namespace Teltevex.Installer
 
 						if (Application.ExecutablePath.ToLower() == Exe.ToLower())
 						{
-							string Exe1 = Application.ExecutablePath;
-							string StartupPath = Application.StartupPath;
-
-							StringBuilder Output = new StringBuilder();
 							string BatchFile = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\uninws.bat";
 							string Script = "";
 							string[] Files = Directory.GetFiles(ProgramFilesx86);
@@ -114,7 +105,7 @@ namespace Teltevex.Installer
 								Script += ":Repeat" + i + "\r\ndel \"" + Files[i] + "\"\r\nif exist \"" + Files[i] + "\" goto Repeat" + i + "\r\n";
 							}
 
-							Script += "rmdir \"" + StartupPath + "\"\r\n" + "del \"" + BatchFile + "\"\r\n";
+							Script += "rmdir \"" + Application.StartupPath + "\"\r\n" + "del \"" + BatchFile + "\"\r\n";
 							StreamWriter output = new StreamWriter(BatchFile);
 							output.WriteLine(Script);
 							output.Close();
@@ -231,12 +222,7 @@ namespace Teltevex.Installer
 				}
 				else if (TeltevexInstaller.Restart != null)
 				{
-					int i = 0;
-
-					Process[] AllProcessesTest = Process.GetProcessesByName("Teltevex " + Name);
-					i = AllProcessesTest.Length;
-
-					if (i == 0)
+					if (Process.GetProcessesByName("Teltevex " + Name).Length == 0)
 					{
 						try
 						{

@@ -354,9 +354,9 @@ namespace Teltevex.Installer.Registration
 				{
 					float ScaleFactor = 1.0f; // scale down to fit the title area
 					if (this.Logo.Height > 75)
-						ScaleFactor = 75.0f / (float)this.Logo.Height;
+						ScaleFactor = 75.0f / this.Logo.Height;
 
-					Canvas.DrawImage(this.Logo, (this.ClientSize.Width - 20 - (int)(this.Logo.Width * ScaleFactor)) / 2, (95 - (int)(this.Logo.Height * ScaleFactor)) / 2 , (int)((float)this.Logo.Width * ScaleFactor), (int)((float)this.Logo.Height * ScaleFactor));
+					Canvas.DrawImage(this.Logo, (this.ClientSize.Width - 20 - (int)(this.Logo.Width * ScaleFactor)) / 2, (95 - (int)(this.Logo.Height * ScaleFactor)) / 2 , (int)(this.Logo.Width * ScaleFactor), (int)(this.Logo.Height * ScaleFactor));
 				}
 			}
 			else
